@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Collections;
+
+namespace NGUIComponents
+{
+    public class XIUIDisplace : MonoBehaviour
+    {
+        public void OnEnable()
+        {
+            StartCoroutine(displace());
+        }
+
+        private IEnumerator displace()
+        {
+            // Scale is read 0.3 s after enabling, not at enable time.
+            yield return new WaitForSeconds(0.3f);
+            if (gameObject.transform.localScale.y > 1)
+            {
+                // Applies only when y scale is above 1. Example: scale 1.2 gives dy = -0.2 * 568 =
+                // -113.6. This runs on every enable, so repeated enables keep moving the object.
+                float dy = (1 - gameObject.transform.localScale.y) * 568;
+                gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x, gameObject.transform.localPosition.y + dy, gameObject.transform.localPosition.z);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UIScrollView))]
+public class XIUIListMarker : MonoBehaviour
+{
+
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace ZenriTo
+{
+    public class EnumFlagAttribute : PropertyAttribute
+    {
+        public string enumName;
+
+        public EnumFlagAttribute()
+        {
+        }
+
+        public EnumFlagAttribute(string name)
+        {
+            enumName = name;
+        }
+    }
+}

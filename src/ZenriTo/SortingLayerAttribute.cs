@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ZenriTo
+{
+    public class SortingLayerAttribute : PropertyAttribute
+    {
+        public SortingLayerAttribute()
+        {
+        }
+    }
+}
