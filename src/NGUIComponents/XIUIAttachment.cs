@@ -46,6 +46,7 @@ namespace NGUIComponents
 
     protected void load(string path)
     {
+      www = new WWW(ZenriTo.PathUtility.PathCombine(XIUISettings.AttachBaseUrl, path));
     }
 
     public void SetEmptyTexture()
