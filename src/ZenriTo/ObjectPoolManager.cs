@@ -134,6 +134,7 @@ namespace ZenriTo
             {
                 System.Array.Resize(ref poolArray, poolArray.Length + 1);
                 poolArray[poolArray.Length - 1] = result;
+                pooledGameObjects[instanceID] = poolArray;
             }
             else
             {
