@@ -87,18 +87,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>OnApplicationQuit to all, then Application.isPlaying is false and the objects go.</summary>
+        /// <summary>OnApplicationQuit to all, then the objects go (still playing, as in a player), then Application.isPlaying is false.</summary>
         public static void Quit()
         {
             foreach (MonoBehaviour mb in LiveScripts())
             {
                 if (mb.awoken && mb.gameObject.activeInHierarchy) Send(mb, "OnApplicationQuit", null);
             }
-            Application.isPlaying = false;
             foreach (GameObject go in objects.ToArray())
             {
                 if (go.transform.parent == null) DestroyNow(go);
             }
+            Application.isPlaying = false;
         }
 
         /// <summary>Forgets every object, message and setting, and resets the plugin stand-ins.</summary>
