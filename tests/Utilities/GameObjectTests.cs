@@ -19,7 +19,7 @@ namespace Tests.Utilities
         static int Copies(string name) { return EngineHost.objects.Count(o => o.name == name + "(Clone)"); }
 
         [Fact]
-        public void Components_and_children_are_found_in_a_hierarchy()
+        public void ComponentsAndChildrenAreFoundInAHierarchy()
         {
             var root = new GameObject("Root");
             var panel = Child("Panel", root);
@@ -46,7 +46,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Pool_hands_out_inactive_copies_at_a_place_and_makes_more_when_empty()
+        public void PoolHandsOutInactiveCopiesAtAPlaceAndMakesMoreWhenEmpty()
         {
             var prefab = EngineHost.NewPrefab("Bullet");
             var pool = new ObjectPoolManager();
@@ -75,7 +75,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Full_pool_keeps_the_copy_it_grew_by()
+        public void FullPoolKeepsTheCopyItGrewBy()
         {
             var prefab = EngineHost.NewPrefab("Bullet");
             var pool = new ObjectPoolManager();
@@ -92,7 +92,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Pool_without_init_makes_a_copy_and_reuses_it()
+        public void PoolWithoutInitMakesACopyAndReusesIt()
         {
             var prefab = EngineHost.NewPrefab("Spark");
             var pool = new ObjectPoolManager();
@@ -103,7 +103,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Only_a_DontDestroyObject_survives_a_scene_load()
+        public void OnlyADontDestroyObjectSurvivesASceneLoad()
         {
             var kept = new GameObject("Kept");
             kept.SetActive(false);

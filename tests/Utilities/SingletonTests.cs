@@ -31,7 +31,7 @@ namespace Tests.Utilities
         static int Errors(string text) { return EngineHost.Logs.Count(l => l.StartsWith("[Error]") && l.Contains(text)); }
 
         [Fact]
-        public void Singleton_is_made_once_and_kept_across_scene_loads()
+        public void SingletonIsMadeOnceAndKeptAcrossSceneLoads()
         {
             var game = Game.Instance;
             Assert.Equal("Game", game.gameObject.name);
@@ -46,7 +46,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Singletons_while_quitting_give_null_or_the_null_object()
+        public void SingletonsWhileQuittingGiveNullOrTheNullObject()
         {
             new GameObject("Game").AddComponent<QuitGame>();
             new GameObject("Shop").AddComponent<QuitShop>();
@@ -63,7 +63,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Invariable_instance_lives_on_the_holder_and_is_made_anew_after_DestroyInstance()
+        public void InvariableInstanceLivesOnTheHolderAndIsMadeAnewAfterDestroyInstance()
         {
             var sound = Sound.Instance;
             var holder = InvariablyStaticMonoBehaviourHolder.Instance.gameObject;
@@ -83,7 +83,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void DestroyInstance_removes_the_component_on_the_holder_else_the_whole_object()
+        public void DestroyInstanceRemovesTheComponentOnTheHolderElseTheWholeObject()
         {
             var own = new GameObject("Own").AddComponent<OwnSound>();
             OwnSound.DestroyInstance();
@@ -103,7 +103,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Static_instance_is_the_placed_one_and_reports_when_there_is_none()
+        public void StaticInstanceIsThePlacedOneAndReportsWhenThereIsNone()
         {
             Assert.Null(Stage.Instance);
             Assert.Null(Stage.Instance);

@@ -15,7 +15,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Event_delegate_component_runs_its_handlers()
+        public void EventDelegateComponentRunsItsHandlers()
         {
             var runs = 0;
             var ev = new GameObject("Button").AddComponent<XIUIEventDelegate>();
@@ -25,7 +25,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void List_marker_brings_its_scroll_view_and_a_button_holder_keeps_its_button_in_copies()
+        public void ListMarkerBringsItsScrollViewAndAButtonHolderKeepsItsButtonInCopies()
         {
             Assert.NotNull(new GameObject("List").AddComponent<XIUIListMarker>().GetComponent<UIScrollView>());
 
@@ -37,7 +37,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Collection_switches_its_handlers_off_and_on_together_and_clears_them()
+        public void CollectionSwitchesItsHandlersOffAndOnTogetherAndClearsThem()
         {
             var got = new List<string>();
             var ev = new GameObject("Button").AddComponent<XIUIEventDelegate>();
@@ -57,7 +57,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Viewport_fits_the_corners_and_is_off_while_topLeft_is_inactive()
+        public void ViewportFitsTheCornersAndIsOffWhileTopLeftIsInactive()
         {
             EngineHost.SetScreen(1000, 1000);
             new GameObject("Main").AddComponent<Camera>();
@@ -93,7 +93,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Catmull_rom_goes_through_its_nodes_and_closes_into_a_loop()
+        public void CatmullRomGoesThroughItsNodesAndClosesIntoALoop()
         {
             var line = new GoSplineCatmullRomSolver(new List<Vector3> { new Vector3(0, 0), new Vector3(1, 0), new Vector3(2, 0), new Vector3(3, 0), new Vector3(4, 0) });
             Near(new Vector3(1, 0), line.getPoint(0));
@@ -114,7 +114,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Beziers_give_their_points_at_t()
+        public void BeziersGiveTheirPointsAtT()
         {
             var cubic = new GoSplineCubicBezierSolver(new List<Vector3> { new Vector3(0, 0), new Vector3(0, 1), new Vector3(1, 1), new Vector3(1, 0) });
             Near(new Vector3(0, 0), cubic.getPoint(0));
@@ -128,7 +128,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Splines_draw_their_guide_lines()
+        public void SplinesDrawTheirGuideLines()
         {
             Vector3 p0 = new Vector3(0, 0), p1 = new Vector3(1, 0), p2 = new Vector3(2, 1), p3 = new Vector3(3, 0);
             var nodes = new List<Vector3> { p0, p1, p2, p3 };
@@ -142,7 +142,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Cue_sheet_is_loading_until_an_acb_is_assigned()
+        public void CueSheetIsLoadingUntilAnAcbIsAssigned()
         {
             var sheet = new CriAtomCueSheet();
             Assert.True(sheet.IsLoading);
@@ -151,7 +151,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Background_task_begins_as_0_and_ends_quietly()
+        public void BackgroundTaskBeginsAs0AndEndsQuietly()
         {
             Assert.Equal(0UL, BackgroundTask.BeginTask());
             BackgroundTask.EndTask(0);

@@ -14,7 +14,7 @@ namespace Tests.Utilities
         public TextAndValueTests() { EngineHost.Reset(); }
 
         [Fact]
-        public void String_extensions_repeat_match_prefixes_and_replace()
+        public void StringExtensionsRepeatMatchPrefixesAndReplace()
         {
             Assert.Equal("ababab", "ab".Repeat(3));
             Assert.True("hello".StartsWith(new[] { "x", "he" }));
@@ -28,13 +28,13 @@ namespace Tests.Utilities
         [Theory]
         [InlineData("Attach", "a.png", "Attach/a.png")]
         [InlineData("Attach/", "a.png", "Attach/a.png")]
-        public void Path_combine_joins_with_one_slash(string left, string right, string expected)
+        public void PathCombineJoinsWithOneSlash(string left, string right, string expected)
         {
             Assert.Equal(expected, PathUtility.PathCombine(left, right));
         }
 
         [Fact]
-        public void Open_runs_the_file_at_a_backslashed_path()
+        public void OpenRunsTheFileAtABackslashedPath()
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -56,7 +56,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Lottery_picks_by_weight_never_weight_zero_and_null_from_nothing()
+        public void LotteryPicksByWeightNeverWeightZeroAndNullFromNothing()
         {
             var prizes = new[] { new Prize { name = "none", weight = 0 }, new Prize { name = "common", weight = 3 },
                                  new Prize { name = "never", weight = 0 }, new Prize { name = "rare", weight = 1 } };
@@ -69,7 +69,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Scrambled_int_keeps_its_value_and_computes_with_ints_and_scramblers()
+        public void ScrambledIntKeepsItsValueAndComputesWithIntsAndScramblers()
         {
             var gold = new IntMemoryScrambler();
             var bonus = new IntMemoryScrambler();
@@ -88,7 +88,7 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void Tampered_scrambler_memory_raises_UnityException()
+        public void TamperedScramblerMemoryRaisesUnityException()
         {
             var gold = new IntMemoryScrambler();
             gold.value = 500;

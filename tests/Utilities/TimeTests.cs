@@ -9,7 +9,7 @@ namespace Tests.Utilities
         static DateTime Now() { return DateTime.UtcNow.ToLocalTime(); }
 
         [Fact]
-        public void Unix_seconds_of_dates_and_texts_of_unix_seconds()
+        public void UnixSecondsOfDatesAndTextsOfUnixSeconds()
         {
             var date = new DateTime(2020, 1, 2, 3, 4, 5);
             Assert.Equal(1577934245, DateTimeUtility.GetUnixTimeStamp(date));
@@ -28,13 +28,13 @@ namespace Tests.Utilities
         [InlineData(5 * 60 + 30.5, "あと6分")]
         [InlineData(30.5, "あと30秒")]
         [InlineData(-10, "終了")]
-        public void Remaining_time_text_to_a_deadline(double seconds, string expected)
+        public void RemainingTimeTextToADeadline(double seconds, string expected)
         {
             Assert.Equal(expected, TimerUtility.GetRemainDayOrTime(Now().AddSeconds(seconds)));
         }
 
         [Fact]
-        public void Remaining_time_in_a_format_as_a_span_and_from_a_server_time()
+        public void RemainingTimeInAFormatAsASpanAndFromAServerTime()
         {
             Assert.Equal("01:02:03", TimerUtility.GetRemainTimeByFormat("HH:mm:ss", Now().AddSeconds(3723.5)));
             Assert.Equal("00:00:00", TimerUtility.GetRemainTimeByFormat("HH:mm:ss", Now().AddSeconds(-10)));
@@ -46,7 +46,7 @@ namespace Tests.Utilities
         [InlineData(75.25f, "01.15.25")]
         [InlineData(3725.5f, "1.02.05.50")]
         [InlineData(86400 + 184f, "24.03.04.00")]
-        public void Stopwatch_text_of_frame_seconds(float seconds, string expected)
+        public void StopwatchTextOfFrameSeconds(float seconds, string expected)
         {
             Assert.Equal(expected, TimerUtility.ConvertTimeSpanToString(TimerUtility.GetTimeSpanFromSeconds(seconds)));
         }
