@@ -2,19 +2,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZenriTo;
+using static Tests.UI.Scene;
 
 namespace Tests.Utilities
 {
     public class GameObjectTests
     {
         public GameObjectTests() { EngineHost.Reset(); }
-
-        static GameObject Child(string name, GameObject parent)
-        {
-            var go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
-        }
 
         static int Copies(string name) { return EngineHost.objects.Count(o => o.name == name + "(Clone)"); }
 
