@@ -307,7 +307,12 @@ namespace UnityEngine
                 {
                     foreach (Component c in g.components.ToArray()) Teardown(c);
                 }
-                foreach (GameObject g in tree) { g.destroyed = true; objects.Remove(g); }
+                foreach (GameObject g in tree)
+                {
+                    g.destroyed = true;
+                    foreach (Component c in g.components) c.destroyed = true;
+                    objects.Remove(g);
+                }
                 Transform parent = go.transform.parent;
                 if (parent != null) parent.Children.Remove(go.transform);
             }

@@ -37,6 +37,13 @@ namespace Tests.Utilities
             Assert.Same(camera, GameObjectUtility.FindInParents<Camera>(item.transform));
             Assert.Null(GameObjectUtility.FindInParents<UIButton>(item));
             Assert.Null(GameObjectUtility.FindInParents<Camera>((GameObject)null));
+
+            var itemTransform = item.transform;
+            Object.Destroy(panel);
+            EngineHost.Frame();
+            Assert.True(itemTransform == null);
+            Assert.False(root.transform.Contains(itemTransform));
+            Assert.Null(GameObjectUtility.FindInParents<Camera>(itemTransform));
         }
 
         [Fact]
