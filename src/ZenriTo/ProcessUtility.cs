@@ -12,7 +12,7 @@ namespace ZenriTo
         {
             // 文字列置換してフォルダ開くように。
             path = path.Replace("\\", "/");
-            System.Diagnostics.Process.Start(path);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
         }
     }
 }

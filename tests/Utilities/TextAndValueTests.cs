@@ -34,18 +34,22 @@ namespace Tests.Utilities
         }
 
         [Fact]
-        public void OpenRunsTheFileAtABackslashedPath()
+        public void OpenHandsABackslashedFolderToTheDesktopOpener()
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string script = Path.Combine(dir, "open.sh"), mark = Path.Combine(dir, "mark");
-            File.WriteAllText(script, "#!/bin/sh\ntouch '" + mark + "'\n");
-            File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            string folder = Path.Combine(dir, "Save Data");
+            Directory.CreateDirectory(folder);
+            string opener = Path.Combine(dir, "xdg-open"), mark = Path.Combine(dir, "mark");
+            File.WriteAllText(opener, "#!/bin/sh\nprintf '%s' \"$1\" > '" + mark + ".new' && mv '" + mark + ".new' '" + mark + "'\n");
+            File.SetUnixFileMode(opener, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
 
-            ProcessUtility.Open(script.Replace("/", "\\"));
+            try { ProcessUtility.Open(folder.Replace("/", "\\")); }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
 
             for (int i = 0; i < 100 && !File.Exists(mark); ++i) Thread.Sleep(50);
-            Assert.True(File.Exists(mark));
+            Assert.Equal(folder, File.ReadAllText(mark));
             Directory.Delete(dir, true);
         }
 
