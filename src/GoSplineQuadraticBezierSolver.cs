@@ -44,7 +44,8 @@ public class GoSplineQuadraticBezierSolver : AbstractGoSplineSolver
 			float k = 0.25f / a;
 			float l = q / a32;
 
-			length = k * ( ( 2 * a + b ) * totSqrt - b * cSqrt ) + l * ( Mathf.Log( 2 * aSqrt * totSqrt + 2 * a + b ) - Mathf.Log( 2 * aSqrt * cSqrt + b ) );
+			// Collinear points give q = 0, so the log term drops out; its logs may then be of zero.
+			length = k * ( ( 2 * a + b ) * totSqrt - b * cSqrt ) + ( q == 0 ? 0 : l * ( Mathf.Log( 2 * aSqrt * totSqrt + 2 * a + b ) - Mathf.Log( 2 * aSqrt * cSqrt + b ) ) );
 		}
 		else
 		{

@@ -125,6 +125,13 @@ namespace Tests.Utilities
             Near(new Vector3(0, 0), quadratic.getPoint(0));
             Near(new Vector3(1, 1), quadratic.getPoint(0.5f));
             Near(new Vector3(2, 0), quadratic.getPoint(1));
+            Assert.Equal(2, new QuadraticLength().Of(new Vector3(0, 0), new Vector3(2, 0), new Vector3(2, 0)), 4);
+        }
+
+        class QuadraticLength : GoSplineQuadraticBezierSolver
+        {
+            public QuadraticLength() : base(null) { }
+            public float Of(Vector3 start, Vector3 control, Vector3 end) { return quadBezierLength(start, control, end); }
         }
 
         [Fact]
