@@ -263,7 +263,7 @@ namespace NGUIComponents
         private void updateContainerHeight()
         {
             // ADJUST_DIST_Y is an value for vertical position adjustment.
-            int containerHeight = Mathf.FloorToInt((((itemHeight + RowMargin) * listItemCount) + StartRowMargin + EndRowMargin) / ColumnCount);
+            int containerHeight = Mathf.FloorToInt(((itemHeight + RowMargin) * Mathf.CeilToInt((float)listItemCount / ColumnCount)) + StartRowMargin + EndRowMargin);
 
             Container.height = Mathf.Max(containerHeight, minHeight);
         }

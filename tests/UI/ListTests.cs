@@ -53,7 +53,7 @@ namespace Tests.UI
             Assert.Equal(new Vector3(-110, -145, 0), Child(4).localPosition);
             Transform footer = Child(6);
             Assert.Equal(new Vector3(-110, -425, 0), footer.localPosition);
-            Assert.Equal((70 * 12 + 5 + 15) / 2, container.height);
+            Assert.Equal(70 * 6 + 5 + 15, container.height);
             EngineHost.Frame(0.5f);
             Assert.Equal((true, false), (Child(0).GetComponent<TweenAlpha>().enabled, Child(3).GetComponent<TweenAlpha>().enabled));
             Child(3).GetChild(0).gameObject.SendMessage("OnClick");
@@ -69,7 +69,7 @@ namespace Tests.UI
             list.Init(3, (i, item) => { });
             Assert.Equal(4, container.transform.childCount);
             Assert.Equal(new Vector3(0, -75, 0), footer.localPosition);
-            Assert.Equal(130, container.height);
+            Assert.Equal(70 * 2 + 5 + 15, container.height);
         }
     }
 }
