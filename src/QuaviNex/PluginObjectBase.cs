@@ -96,8 +96,8 @@ namespace QuaviNex
 				}
 				return string.Empty;
 			} catch (System.InvalidCastException e) {
-				// To handle invalid json. str string cast to int or double
-				return string.Empty;
+				// A text value is read as it is; other values give an empty string.
+				return mJsonData [str] as string ?? string.Empty;
 			}
 		}
 

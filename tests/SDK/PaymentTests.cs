@@ -26,6 +26,12 @@ namespace Tests.SDK
             return ((Hashtable)MiniJSON.JsonDecode(reply.toJsonString()))[key];
         }
 
+        class Fields : PluginObjectBase
+        {
+            public Fields(string json) : base(json) { }
+            public string Text(string key) { return readAsString(key); }
+        }
+
         static Order Buy(string productId)
         {
             Order order = Reply<Order>(ok => Payment.queryOrder(productId, ok, null, null));
@@ -85,6 +91,13 @@ namespace Tests.SDK
             Reply<bool>(ok => Payment.registerAge(true, birthday, () => ok(true), null));
             AgeVerification age = Reply<AgeVerification>(ok => Payment.verifyAge(ok, null));
             Assert.Equal((AgeVerification.AGE_GROUP_MINOR_JUNIOR, birthday, 5000.0), (age.getGroup(), age.getBirthday(), age.getLimit()));
+        }
+
+        [Fact]
+        public void PluginObjectsReadTextAsItIsAndNumbersAsDigits()
+        {
+            var fields = new Fields("{\"name\":\"gem pack\",\"count\":12}");
+            Assert.Equal(("gem pack", "12"), (fields.Text("name"), fields.Text("count")));
         }
 
         [Fact]
