@@ -86,7 +86,7 @@ namespace ZenriTo
         public GameObject GetGameObject(GameObject prefab,
                                         bool isCreatable = true,
                                         Vector2 position = new Vector2(),
-                                        Quaternion rotation = new Quaternion(),
+                                        Quaternion? rotation = null,
                                         bool isVisibleWarning = true)
         {
             int instanceID = prefab.GetInstanceID();
@@ -114,7 +114,7 @@ namespace ZenriTo
                     // かつ、resultがアクティブでないなら
                     // そのインスタンスを返す
                     result.transform.position = position;
-                    result.transform.rotation = rotation;
+                    result.transform.rotation = rotation ?? Quaternion.identity;
                     result.SetActive(true);
                     return result;
                 }
@@ -127,7 +127,7 @@ namespace ZenriTo
             }
 
             // プールが満タンなら新しく生成
-            result = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+            result = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation ?? Quaternion.identity);
 
             //既存配列に空きが無いなら
             if (resultIndex == -1)

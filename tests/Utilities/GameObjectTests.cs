@@ -59,6 +59,7 @@ namespace Tests.Utilities
             var b = pool.GetGameObject(prefab);
             Assert.True(a.activeInHierarchy && b.activeInHierarchy && a != b);
             Assert.Equal(new Vector3(3, 4, 0), a.transform.position);
+            Assert.Equal(Quaternion.identity, b.transform.rotation);
             Assert.Equal(2, Copies("Bullet"));
 
             Assert.Null(pool.GetGameObject(prefab, false));
