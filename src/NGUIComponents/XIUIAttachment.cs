@@ -72,6 +72,7 @@ namespace NGUIComponents
       {
         Debug.LogError(www.error);
         this.attachHolder.mainTexture = null;
+        www = null;
         return;
       }
 

@@ -53,6 +53,8 @@ namespace Tests.UI
             RunUntil(() => EngineHost.Logs.Count > 0);
             Assert.StartsWith("[Error]", EngineHost.Logs[0]);
             Assert.Contains("bannertop_00013.png", EngineHost.Logs[0]);
+            EngineHost.Frame();
+            Assert.Single(EngineHost.Logs);
         }
     }
 }
