@@ -88,6 +88,10 @@ namespace Tests.UI
             EngineHost.Frame(0.2f);
             Assert.Equal(new Vector3(0, 10 - 0.25f * 568, 0), tall.transform.localPosition);
             Assert.Equal(Vector3.zero, plain.transform.localPosition);
+            tall.SetActive(false);
+            tall.SetActive(true);
+            EngineHost.Frame(0.4f);
+            Assert.Equal(new Vector3(0, 10 - 0.25f * 568, 0), tall.transform.localPosition);
         }
     }
 }
