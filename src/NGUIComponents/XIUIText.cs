@@ -42,7 +42,7 @@ namespace NGUIComponents
             get
             {
                 int value;
-                if (int.TryParse(Label.text, NumberStyles.AllowThousands, null, out value))
+                if (int.TryParse(Label.text, NumberStyles.AllowThousands | NumberStyles.AllowLeadingSign, null, out value))
                 {
                     return value;
                 }
