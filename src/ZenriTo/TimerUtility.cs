@@ -18,38 +18,38 @@ namespace ZenriTo
         {
             TimeSpan remain = CalcTimeSpan(limitTime);
 
-            int tmp1 = remain.Days;
-            int tmp2 = remain.Hours;
-            int tmp3 = remain.Minutes;
-            int tmp4 = remain.Seconds;
+            int days = remain.Days;
+            int hours = remain.Hours;
+            int minutes = remain.Minutes;
+            int seconds = remain.Seconds;
 
             // 60秒以上ある場合でも、シーン遷移までに内部的に更新されないので
             // 59秒以下時間情報は正常な値が入らない
-            if (tmp3 == 59)
+            if (minutes == 59)
             {
-                tmp3 = -1;
-                tmp2++;
+                minutes = -1;
+                hours++;
             }
 
             string resultTimeStr = string.Empty;
 
-            if (tmp1 > 0)
+            if (days > 0)
             {
-                resultTimeStr = "あと" + (tmp1 + 1) + "日";
+                resultTimeStr = "あと" + (days + 1) + "日";
             }
-            else if (tmp2 > 0)
+            else if (hours > 0)
             {
-                resultTimeStr = "あと" + tmp2 + "時間" + (tmp3 + 1) + "分";
+                resultTimeStr = "あと" + hours + "時間" + (minutes + 1) + "分";
             }
-            else if (tmp3 > 0)
+            else if (minutes > 0)
             {
                 // 分単位以内の場合は、
-                resultTimeStr = "あと" + (tmp3 + 1) + "分";
+                resultTimeStr = "あと" + (minutes + 1) + "分";
             }
             // 59秒まで参照可能(残り秒数表現)
-            else if (tmp4 > 0)
+            else if (seconds > 0)
             {
-                resultTimeStr = "あと" + tmp4 + "秒";
+                resultTimeStr = "あと" + seconds + "秒";
             }
             else
             {
