@@ -41,7 +41,7 @@ namespace ZenriTo
             GetRandomValue(ref _mask);
 
 			// サイズがバレない様にマスク
-			_sizeMask = (uint)UnityEngine.Random.Range(0f, 4.2949673E+09f);
+			_sizeMask = (uint)UnityEngine.Random.Range(0f, uint.MaxValue);
 			uint spaceConsumed = (uint)UnityEngine.Random.Range(4, 8);
             SetSpaceConsumed(spaceConsumed);
 
