@@ -73,8 +73,8 @@ public class GoSplineCatmullRomSolver : AbstractGoSplineSolver
 		int numSections = _nodes.Count - 3;  
 		// The clamp keeps t = 1 inside the last section. With 3 sections, floor(3) becomes 2 and u
 		// = 1, instead of reading past the end.
-		int currPt = Mathf.Min( Mathf.FloorToInt( t * (float)numSections ), numSections - 1 );  
-		float u = t * (float)numSections - (float)currPt;  
+		int currPt = Mathf.Min( Mathf.FloorToInt( t * numSections ), numSections - 1 );  
+		float u = t * numSections - currPt;  
 		
 		var a = _nodes[currPt];  
 		var b = _nodes[currPt + 1];  

@@ -243,7 +243,7 @@ namespace NGUIComponents
             {
                 if (i >= list.Count)
                 {
-                    ListItem item = GameObject.Instantiate(ItemPrefab) as ListItem;
+                    ListItem item = GameObject.Instantiate(ItemPrefab);
                     item.gameObject.transform.parent = Container.gameObject.transform;
                     item.gameObject.transform.localScale = new Vector3(1, 1, 1);
                     item.gameObject.name = string.Format("item_{0:000}", i);
@@ -307,7 +307,7 @@ namespace NGUIComponents
         {
             if (null != FooterPrefab && footer == null)
             {
-                footer = GameObject.Instantiate(FooterPrefab) as GameObject;
+                footer = GameObject.Instantiate(FooterPrefab);
                 footer.gameObject.transform.parent = Container.gameObject.transform;
                 footer.gameObject.transform.localScale = Vector3.one;
             }

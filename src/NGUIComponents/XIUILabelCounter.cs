@@ -60,7 +60,7 @@ namespace NGUIComponents
     private void setStep()
     {
       // E.g. counting from 0 to 300 with CountTime 1.5 moves 200 per second.
-      stepParSeconds = ((float)CountTo - current) / CountTime;
+      stepParSeconds = (CountTo - current) / CountTime;
     }
 
     public void Awake()

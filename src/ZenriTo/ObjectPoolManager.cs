@@ -127,7 +127,7 @@ namespace ZenriTo
             }
 
             // プールが満タンなら新しく生成
-            result = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation ?? Quaternion.identity);
+            result = UnityEngine.Object.Instantiate(prefab, position, rotation ?? Quaternion.identity);
 
             //既存配列に空きが無いなら
             if (resultIndex == -1)
