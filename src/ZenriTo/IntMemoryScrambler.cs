@@ -43,7 +43,7 @@ namespace ZenriTo
             return left * right;
         }
 
-        protected override int Dev(int left, int right)
+        protected override int Div(int left, int right)
         {
             return left / right;
         }

@@ -32,7 +32,7 @@ namespace ZenriTo
 
         protected abstract T Mul(T left, T right);
 
-        protected abstract T Dev(T left, T right);
+        protected abstract T Div(T left, T right);
 
         public MemoryScrambler()
         {
@@ -258,17 +258,17 @@ namespace ZenriTo
 
         static public T operator /(MemoryScrambler<T> left, T right)
         {
-            return left.Dev(left, right);
+            return left.Div(left, right);
         }
 
         static public T operator /(T left, MemoryScrambler<T> right)
         {
-            return right.Dev(left, right);
+            return right.Div(left, right);
         }
 
         static public T operator /(MemoryScrambler<T> left, MemoryScrambler<T> right)
         {
-            return left.Dev(left, right);
+            return left.Div(left, right);
         }
 
         static public implicit operator T(MemoryScrambler<T> val)
