@@ -126,7 +126,7 @@ namespace NGUIComponents
             listItemCount = list_item_count;
             initFunc = initFunction;
             minHeight = Container.height;
-            // ADJUST_DIST_X is an value for horizontal position adjustment.
+            // itemXAdjustment is a value for horizontal position adjustment.
             itemXAdjustment = item_prefab_widget.localCorners[0].x - Container.localCorners[0].x;
             itemHeight = item_prefab_widget.height;
             itemWidth = item_prefab_widget.width;
@@ -262,7 +262,6 @@ namespace NGUIComponents
         // container height is adjusted after call this function.
         private void updateContainerHeight()
         {
-            // ADJUST_DIST_Y is an value for vertical position adjustment.
             int containerHeight = Mathf.FloorToInt(((itemHeight + RowMargin) * Mathf.CeilToInt((float)listItemCount / ColumnCount)) + StartRowMargin + EndRowMargin);
 
             Container.height = Mathf.Max(containerHeight, minHeight);
